@@ -1,0 +1,5 @@
+CREATE TABLE _LOGGING
+(
+	anLevel		int,
+	acMessage	varchar(max)
+);
