@@ -88,11 +88,11 @@ namespace Logging
 				// One file per day, named from the local date, e.g. 20240307.log; every line
 				// carries only the time.
 				string logfileimafileextension = timeStamp.ToString("yyyyMMdd") + ".log";
-				string logPath = System.IO.Path.Combine(logDirectory, logfileimafileextension);
 				try
 				{
+					string logPath = System.IO.Path.Combine(logDirectory, logfileimafileextension);
 					if (!System.IO.File.Exists(logPath)) System.IO.File.Create(logPath).Close();
-					System.IO.StreamWriter sw = System.IO.File.AppendText(logPath);
+					using System.IO.StreamWriter sw = System.IO.File.AppendText(logPath);
 					sw.WriteLine(timeStamp.ToString("HH:mm:ss") + "|" + message);
 					sw.Flush();
 					sw.Close();
@@ -119,9 +119,10 @@ namespace Logging
 			cmd.Parameters.Add("acMessage",		SqlDbType.VarChar);
 			cmd.Parameters["anLevel"].Value		= level;
 			cmd.Parameters["acMessage"].Value	= message;
+			bool odpremo						= conn.State != ConnectionState.Open;
 			try
 			{
-				if (conn.State != ConnectionState.Open) conn.Open();
+				if (odpremo) conn.Open();
 				cmd.ExecuteNonQuery();
 			}
 			catch (Exception ex)
@@ -132,9 +133,9 @@ namespace Logging
 			}
 			finally
 			{
-				// The connection is always closed here, even when the caller passed it in already
-				// open.
-				conn.Close();
+				// The connection is closed here only when it was opened here; one the caller passed in
+				// already open stays open.
+				if (odpremo) conn.Close();
 			}
 		}
 

@@ -43,12 +43,16 @@ public class LoggerTests
 	}
 
 	[Fact]
-	public void LogDBInsertsTheRowAndClosesTheConnection()
+	public void LogDBInsertsTheRowAndClosesOnlyItsOwnConnection()
 	{
 		SqlConnection conn	= Connect(stub.Port);
 		Logger.LogDB(conn, "Žično šč", Logger.ERROR);
 		Assert.Equal((Logger.ERROR, "Žično šč"), stub.Rows[^1]);
 		Assert.Equal(ConnectionState.Closed, conn.State);
+		conn.Open();
+		Logger.LogDB(conn, "odprta", Logger.ERROR);
+		Assert.Equal((Logger.ERROR, "odprta"), stub.Rows[^1]);
+		Assert.Equal(ConnectionState.Open, conn.State);
 	}
 
 	[Fact]
