@@ -87,10 +87,10 @@ namespace Logging
 				DateTime timeStamp = DateTime.Now;
 				// One file per day, named from the local date, e.g. 20240307.log; every line
 				// carries only the time.
-				string logfileimafileextension = timeStamp.ToString("yyyyMMdd") + ".log";
+				string logFileName = timeStamp.ToString("yyyyMMdd") + ".log";
 				try
 				{
-					string logPath = System.IO.Path.Combine(logDirectory, logfileimafileextension);
+					string logPath = System.IO.Path.Combine(logDirectory, logFileName);
 					if (!System.IO.File.Exists(logPath)) System.IO.File.Create(logPath).Close();
 					using System.IO.StreamWriter sw = System.IO.File.AppendText(logPath);
 					sw.WriteLine(timeStamp.ToString("HH:mm:ss") + "|" + message);
