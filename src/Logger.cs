@@ -100,7 +100,7 @@ namespace Logging
 				catch (Exception ex)
 				{
 					// File errors are only printed to the console and never reach the caller.
-					Console.WriteLine(ex.Message.ToString());
+					Console.WriteLine(ex.Message);
 				}
 
 			}
